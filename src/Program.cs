@@ -314,6 +314,9 @@ public static void deleteT(int a)
             if (T1.NullBasedArray[i + 50].m == a)
             {
                 deleteT(i);
+                // A child listed before a moves a down by one.
+                if (i < a)
+                    a -= 1;
                 found = true;
                 break;
             }
@@ -335,6 +338,13 @@ public static void deleteT(int a)
         if (i >= kon_p3)
             break;
         
+    }
+    
+    // Links from the shapes before a drop by one as well.
+    for (i = 1; i < a; i++)
+    {
+        if (T1.NullBasedArray[i + 50].m > a)
+            T1.NullBasedArray[i + 50].m = T1.NullBasedArray[i + 50].m - 1;
     }
     
     n -= 1;
