@@ -115,6 +115,14 @@ public class GraphABC
             Redraw();
     }
 
+    /// <summary>
+    /// The size of s in the current font.
+    /// </summary>
+    static SizeF measure(string s)
+    {
+        return g.MeasureString(s, font, PointF.Empty, textFormat);
+    }
+
     public static void ClearWindow()
     {
         lock (drawing)
@@ -160,7 +168,7 @@ public class GraphABC
         lock (drawing)
         {
             if (brushStyle == BrushStyleType.bsSolid)
-                g.FillRectangle(brush, new RectangleF(new PointF(x, y), g.MeasureString(s, font, PointF.Empty, textFormat)));
+                g.FillRectangle(brush, new RectangleF(new PointF(x, y), measure(s)));
             g.DrawString(s, font, Brushes.Black, x, y, textFormat);
         }
         drawn();
@@ -169,13 +177,13 @@ public class GraphABC
     public static int TextWidth(string s)
     {
         lock (drawing)
-            return (int) Math.Round(g.MeasureString(s, font, PointF.Empty, textFormat).Width);
+            return (int) Math.Round(measure(s).Width);
     }
 
     public static int TextHeight(string s)
     {
         lock (drawing)
-            return (int) Math.Round(g.MeasureString(s, font, PointF.Empty, textFormat).Height);
+            return (int) Math.Round(measure(s).Height);
     }
 
     public static void SetPenColor(Color c)
