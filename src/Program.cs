@@ -305,6 +305,9 @@ public static void deleteT(int a)
 {
     int i, kon_p2;
     bool found;
+    // a's own link is cleared first, so a shape that stands on itself, or on a shape that stands on
+    // a, is not taken for a child of a again.
+    T1.NullBasedArray[a + 50].m = 0;
     do
     {
         found = false;
@@ -692,16 +695,17 @@ public static void right_interface()
     GraphABC.GraphABC.SetPenColor(Color.White);
     GraphABC.GraphABC.Rectangle(xmax + 20, 0, GraphABC.GraphABC.WindowWidth(), GraphABC.GraphABC.WindowHeight());
     GraphABC.GraphABC.SetPenColor(Color.Black);
-    // With 20-pixel units, a window 320 high shows p-8 through p+8, capped at n.
-    k = p - (ymax + 20) / 20 / 2;
-    kon_p2 = PABCSystem.PABCSystem.Min(n, p + (ymax + 20) / 20 / 2);
+    // Rows are 24 pixels apart from y 3, and one row's height stays free at the bottom: a window
+    // 320 high shows p-6 through p+6, capped at n.
+    k = p - (ymax + 20 - 24) / 24 / 2;
+    kon_p2 = PABCSystem.PABCSystem.Min(n, p + (ymax + 20 - 24) / 24 / 2);
     int for_end = kon_p2;
     for (i = k; i <= for_end; i++)
     {
         if (T1.NullBasedArray[i + 50].n != 0)
         {
             kon_p3 = xmax + 20 + 2;
-            int y = (i - k) * 24 - 16;
+            int y = (i - k) * 24 + 3;
             int idx = i + 50;
             s1 = GraphCanvas.GraphCanvas.tostr1(T1.NullBasedArray[idx].n) + GraphCanvas.GraphCanvas.tostr1(
             	T1.NullBasedArray[idx].m) + GraphCanvas.GraphCanvas.tostr1(T1.NullBasedArray[idx].k);
@@ -880,8 +884,11 @@ public static void editText(int key)
                         T1.NullBasedArray[p + 50].m = T1.NullBasedArray[p + 50].m + 1;
                     break;
                 case 3:
-                    // k stays within the edge count of the parent shape.
-                    if (T1.NullBasedArray[p + 50].k != T1.NullBasedArray[T1.NullBasedArray[p + 50].m + 50].n)
+                    // k stays within the edge count of the parent shape. A flap (-1) has 4 edges.
+                    lf_1 = T1.NullBasedArray[T1.NullBasedArray[p + 50].m + 50].n;
+                    if (lf_1 == -1)
+                        lf_1 = 4;
+                    if (T1.NullBasedArray[p + 50].k != lf_1)
                         T1.NullBasedArray[p + 50].k = T1.NullBasedArray[p + 50].k + 1;
                     break;
             }

@@ -262,12 +262,12 @@ public class ProgramTests
         Assert.Equal(new Size(Program.xmax + 20 + 100, Program.ymax + 20), client);
         Bitmap shot = Shot();
         Color[] shapes = { yellow, red, green, white, grey }, rows = { yellow, red, green, white, white };
-        int k = Program.p - (Program.ymax + 20) / 20 / 2, x = Program.xmax + 20 + 2;
+        int k = Program.p - (Program.ymax + 20 - 24) / 24 / 2, x = Program.xmax + 20 + 2;
         for (int i = 1; i <= 5; i++)
         {
             Point inside = Inside(i);
             Colour(shapes[i - 1], shot, inside.X, inside.Y);
-            int y = (i - k) * 24 - 16;
+            int y = (i - k) * 24 + 3;
             Colour(rows[i - 1], shot, x + 1, y - 2);
             Colour(i == 2 ? Color.Black : rows[i - 1], shot, x + 1, y + 2);
         }
@@ -346,6 +346,27 @@ public class ProgramTests
         Assert.Equal(1, Program.p);
         Press(8);
         Assert.Equal("3 -1 0", Layout());
+        // A shape that stands on itself, and two that stand on each other, go as one. The keys go
+        // on a thread of their own, where a recursion that does not end is caught.
+        OpenFile("loop.Net", "3 -1 0\n3 1 1\n3 2 2\n3 1 2\n3 1 3");
+        Exception error = null;
+        Thread loops = new Thread(() =>
+        {
+            try
+            {
+                Press(40, 39, 187, 8);
+                Assert.Equal("3 -1 0|3 1 2|3 1 3", Layout());
+                Press(187, 187, 40, 187, 8);
+                Assert.Equal("3 -1 0", Layout());
+            }
+            catch (Exception e)
+            {
+                error = e;
+            }
+        });
+        loops.Start();
+        loops.Join();
+        Assert.Null(error);
     }
 
     /// <summary>
