@@ -990,9 +990,9 @@ public static void InitUnits()
     {
         unitsInitialized = true;
         PABCSystem.PABCSystem.IsConsoleApplication = false;
-        PABCSystem_implementation______.PABCSystem_implementation______.ea();
-        GraphABCHelper_implementation______.GraphABCHelper_implementation______.ec();
-        GraphABC_implementation______.GraphABC_implementation______.ek();
+        PABCSystem_implementation______.PABCSystem_implementation______.Initialization();
+        GraphABCHelper_implementation______.GraphABCHelper_implementation______.Initialization();
+        GraphABC_implementation______.GraphABC_implementation______.Initialization();
     }
 }
 
@@ -1011,8 +1011,8 @@ public static void Main()
     s = "";
     s1 = "";
     Run();
-    GraphABC_implementation______.GraphABC_implementation______.el();
-    PABCSystem_implementation______.PABCSystem_implementation______.eb();
+    GraphABC_implementation______.GraphABC_implementation______.Finalization();
+    PABCSystem_implementation______.PABCSystem_implementation______.Finalization();
 }
 
 }

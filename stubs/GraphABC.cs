@@ -294,7 +294,7 @@ namespace GraphABCHelper_implementation______
 /// </summary>
 public class GraphABCHelper_implementation______
 {
-    public static void ec()
+    public static void Initialization()
     {
     }
 }
@@ -309,9 +309,9 @@ public class GraphABC_implementation______
 
     /// <summary>
     /// Opens the graphics window on its own thread and returns once it is up. When the window is
-    /// closed before el waits for it, the program ends there.
+    /// closed before Finalization waits for it, the program ends there.
     /// </summary>
-    public static void ek()
+    public static void Initialization()
     {
         ManualResetEvent up = new ManualResetEvent(false);
         windowThread = new Thread(() =>
@@ -331,7 +331,7 @@ public class GraphABC_implementation______
     /// <summary>
     /// Waits until the user closes the window.
     /// </summary>
-    public static void el()
+    public static void Finalization()
     {
         waiting = true;
         windowThread.Join();

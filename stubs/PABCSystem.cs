@@ -171,11 +171,11 @@ namespace PABCSystem_implementation______
 /// </summary>
 public class PABCSystem_implementation______
 {
-    public static void ea()
+    public static void Initialization()
     {
     }
 
-    public static void eb()
+    public static void Finalization()
     {
     }
 }

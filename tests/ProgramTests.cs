@@ -414,13 +414,13 @@ public class ProgramTests
     public void ClosingTheWindowEndsTheWait()
     {
         Form window = Window();
-        Thread waiter = new Thread(GraphABC_implementation______.GraphABC_implementation______.el);
+        Thread waiter = new Thread(GraphABC_implementation______.GraphABC_implementation______.Finalization);
         waiter.Start();
         Thread.Sleep(300);
         window.Invoke((Action) window.Close);
         bool ended = waiter.Join(5000);
         // A new window for the tests that follow.
-        GraphABC_implementation______.GraphABC_implementation______.ek();
+        GraphABC_implementation______.GraphABC_implementation______.Initialization();
         Assert.True(ended);
     }
 
