@@ -88,46 +88,46 @@ public static void polygonT(int n, int m, int k)
     // The centre (x2,y2) lies on the perpendicular through the midpoint of the shared edge, at
     // apothem distance cot(pi/n)*edge/2. For a square on a 70-long edge this is 35 away from the
     // edge.
-    x2 = (x1 + x) / 2 + PABCSystem.PABCSystem.Cos(3.141592653589793 / n) / PABCSystem.PABCSystem.Sin(3.141592653589793 / n) * (y1 - y) / 2;
-    y2 = (y1 + y) / 2 - PABCSystem.PABCSystem.Cos(3.141592653589793 / n) / PABCSystem.PABCSystem.Sin(3.141592653589793 / n) * (x1 - x) / 2;
+    x2 = (x1 + x) / 2 + PABCSystem.PABCSystem.Cos(Math.PI / n) / PABCSystem.PABCSystem.Sin(Math.PI / n) * (y1 - y) / 2;
+    y2 = (y1 + y) / 2 - PABCSystem.PABCSystem.Cos(Math.PI / n) / PABCSystem.PABCSystem.Sin(Math.PI / n) * (x1 - x) / 2;
     // When the edge is horizontal or vertical, ArcTan is skipped. This avoids dividing by zero
     // when y1 == y. The quadrant corrections below then supply the rotation.
     if (y1 == y | x1 == x)
-        tetta1 = 3.141592653589793 / n;
+        tetta1 = Math.PI / n;
     else
-        tetta1 = -PABCSystem.PABCSystem.ArcTan((x1 - x) / (y1 - y)) + 3.141592653589793 / n;
+        tetta1 = -PABCSystem.PABCSystem.ArcTan((x1 - x) / (y1 - y)) + Math.PI / n;
     
     if (y1 > y)
-        tetta1 += 3.141592653589793;
+        tetta1 += Math.PI;
     
     if (y1 == y)
     {
         if (x1 > x)
-            tetta1 += 1.5707963267948966;
+            tetta1 += Math.PI / 2;
         else
-            tetta1 += 4.71238898038469;
+            tetta1 += 3 * Math.PI / 2;
     }
     
     // i1 is the circumradius, edge/(2*sin(pi/n)). For a square on a 70-long edge it is
     // 70/(2*0.7071), about 49.5.
-    i1 = PABCSystem.PABCSystem.Sqrt(PABCSystem.PABCSystem.Sqr(x1 - x) + PABCSystem.PABCSystem.Sqr(y1 - y)) / (2 * PABCSystem.PABCSystem.Sin(3.141592653589793 / n));
+    i1 = PABCSystem.PABCSystem.Sqrt(PABCSystem.PABCSystem.Sqr(x1 - x) + PABCSystem.PABCSystem.Sqr(y1 - y)) / (2 * PABCSystem.PABCSystem.Sin(Math.PI / n));
     // A flap uses triangle angles rotated by 120 degrees. Its two outer points sit at half the
     // radius, 117 degrees either side. Point 4 repeats point 0, so the outline closes.
     if (yes)
     {
-        tetta1 += 2.0943951023931953;
+        tetta1 += 2 * Math.PI / 3;
         dia = i1 * 0.5;
         px1 = 117;
-        T.NullBasedArray[i - 1].a.NullBasedArray[0].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + px1 / 180 * 3.141592653589793);
-        T.NullBasedArray[i - 1].a.NullBasedArray[0].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + px1 / 180 * 3.141592653589793);
-        T.NullBasedArray[i - 1].a.NullBasedArray[1].x = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 2.0943951023931953);
-        T.NullBasedArray[i - 1].a.NullBasedArray[1].y = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 2.0943951023931953);
-        T.NullBasedArray[i - 1].a.NullBasedArray[2].x = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 4.1887902047863905);
-        T.NullBasedArray[i - 1].a.NullBasedArray[2].y = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 4.1887902047863905);
-        T.NullBasedArray[i - 1].a.NullBasedArray[3].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + (360 - px1) / 180 * 3.141592653589793);
-        T.NullBasedArray[i - 1].a.NullBasedArray[3].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + (360 - px1) / 180 * 3.141592653589793);
-        T.NullBasedArray[i - 1].a.NullBasedArray[4].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + px1 / 180 * 3.141592653589793);
-        T.NullBasedArray[i - 1].a.NullBasedArray[4].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + px1 / 180 * 3.141592653589793);
+        T.NullBasedArray[i - 1].a.NullBasedArray[0].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + px1 / 180 * Math.PI);
+        T.NullBasedArray[i - 1].a.NullBasedArray[0].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + px1 / 180 * Math.PI);
+        T.NullBasedArray[i - 1].a.NullBasedArray[1].x = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 2 * Math.PI / 3);
+        T.NullBasedArray[i - 1].a.NullBasedArray[1].y = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 2 * Math.PI / 3);
+        T.NullBasedArray[i - 1].a.NullBasedArray[2].x = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 4 * Math.PI / 3);
+        T.NullBasedArray[i - 1].a.NullBasedArray[2].y = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 4 * Math.PI / 3);
+        T.NullBasedArray[i - 1].a.NullBasedArray[3].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + (360 - px1) / 180 * Math.PI);
+        T.NullBasedArray[i - 1].a.NullBasedArray[3].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + (360 - px1) / 180 * Math.PI);
+        T.NullBasedArray[i - 1].a.NullBasedArray[4].x = x2 + dia * PABCSystem.PABCSystem.Cos(tetta1 + px1 / 180 * Math.PI);
+        T.NullBasedArray[i - 1].a.NullBasedArray[4].y = y2 + dia * PABCSystem.PABCSystem.Sin(tetta1 + px1 / 180 * Math.PI);
         T.NullBasedArray[i - 1].n = -1;
     }
     else
@@ -138,8 +138,8 @@ public static void polygonT(int n, int m, int k)
         // flap.
         for (a1 = 0; a1 <= for_end; a1 += 1)
         {
-            px1 = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 2 * a1 * 3.141592653589793 / n);
-            py1 = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 2 * a1 * 3.141592653589793 / n);
+            px1 = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 2 * a1 * Math.PI / n);
+            py1 = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 2 * a1 * Math.PI / n);
             T.NullBasedArray[i - 1].a.NullBasedArray[a1 + 1 - 1].x = px1;
             T.NullBasedArray[i - 1].a.NullBasedArray[a1 + 1 - 1].y = py1;
         }
