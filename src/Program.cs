@@ -22,25 +22,15 @@ public static bool unitsInitialized;
 /// </summary>
 public static int findi()
 {
-    int result;
     int i;
-    int kon_p1;
-    kon_p1 = 500;
-    i = 1;
-    if (i <= kon_p1)
-        for (;;)
-        {
-            if (T.NullBasedArray[i - 1].n == 0)
-                break;
-            
-            if (i >= kon_p1)
-                break;
-            
-            i++;
-        }
+    for (i = 1; i < 500; i++)
+    {
+        if (T.NullBasedArray[i - 1].n == 0)
+            break;
+        
+    }
     
-    result = i;
-    return result;
+    return i;
 }
 
 /// <summary>
@@ -271,21 +261,13 @@ public static void addT(int a, int x, int x1, int x2)
 {
     int i;
     n += 1;
-    int kon_p2;
-    kon_p2 = a;
     // The loop copies from the top down, so no entry is overwritten before it has been moved.
-    for (i = n - 1; i >= kon_p2; i--)
+    for (i = n - 1; i >= a; i--)
     {
         T1.NullBasedArray[i + 1 + 50] = T1.NullBasedArray[i + 50];
-        if (i <= kon_p2)
-            break;
-        
     }
     
-    int kon_p3;
-    kon_p3 = n;
-    int for_end = kon_p3;
-    for (i = 1; i <= for_end; i++)
+    for (i = 1; i <= n; i++)
     {
         if (T1.NullBasedArray[i + 50].m >= a)
             T1.NullBasedArray[i + 50].m = T1.NullBasedArray[i + 50].m + 1;
@@ -303,7 +285,7 @@ public static void addT(int a, int x, int x1, int x2)
 /// </summary>
 public static void deleteT(int a)
 {
-    int i, kon_p2;
+    int i;
     bool found;
     // a's own link is cleared first, so a shape that stands on itself, or on a shape that stands on
     // a, is not taken for a child of a again.
@@ -311,8 +293,7 @@ public static void deleteT(int a)
     do
     {
         found = false;
-        kon_p2 = n;
-        for (i = 1; i <= kon_p2; i++)
+        for (i = 1; i <= n; i++)
         {
             if (T1.NullBasedArray[i + 50].m == a)
             {
@@ -327,9 +308,7 @@ public static void deleteT(int a)
         }
     } while (found);
     
-    int kon_p3 = n - 1;
-    int for_end = kon_p3;
-    for (i = a; i <= for_end; i++)
+    for (i = a; i < n; i++)
     {
         T1.NullBasedArray[i + 50].n = T1.NullBasedArray[i + 1 + 50].n;
         if (T1.NullBasedArray[i + 1 + 50].m > a)
@@ -338,9 +317,6 @@ public static void deleteT(int a)
             T1.NullBasedArray[i + 50].m = T1.NullBasedArray[i + 1 + 50].m;
         
         T1.NullBasedArray[i + 50].k = T1.NullBasedArray[i + 1 + 50].k;
-        if (i >= kon_p3)
-            break;
-        
     }
     
     // Links from the shapes before a drop by one as well.
@@ -378,14 +354,10 @@ public static void editT(int nm, int a, int b, int c)
 /// </summary>
 public static void sspap()
 {
-    int i, kon_p1, kon_p2, i1, kon_p5, kon_p6, i2;
-    kon_p1 = 500;
-    for (i = 1; i <= kon_p1; i++)
+    int i, kon_p2, i1, kon_p6, i2;
+    for (i = 1; i <= 500; i++)
     {
         T.NullBasedArray[i - 1].n = 0;
-        if (i >= kon_p1)
-            break;
-        
     }
     
     kon_p2 = n;
@@ -396,13 +368,9 @@ public static void sspap()
         polygonT(T1.NullBasedArray[i1].n, T1.NullBasedArray[i1].m, T1.NullBasedArray[i1].k);
     }
     
-    kon_p5 = 500;
-    for (i = 1; i <= kon_p5; i++)
+    for (i = 1; i <= 500; i++)
     {
         T.NullBasedArray[i - 1].n = 0;
-        if (i >= kon_p5)
-            break;
-        
     }
     
     kon_p6 = n;
