@@ -57,8 +57,8 @@ public static void polygonT(int n, int m, int k)
     {
         x = T.NullBasedArray[m - 1].a.NullBasedArray[k - 1].x;
         y = T.NullBasedArray[m - 1].a.NullBasedArray[k - 1].y;
-        x1 = T.NullBasedArray[m - 1].a.NullBasedArray[k + 1 - 1].x;
-        y1 = T.NullBasedArray[m - 1].a.NullBasedArray[k + 1 - 1].y;
+        x1 = T.NullBasedArray[m - 1].a.NullBasedArray[k].x;
+        y1 = T.NullBasedArray[m - 1].a.NullBasedArray[k].y;
     }
     else
     {
@@ -130,8 +130,8 @@ public static void polygonT(int n, int m, int k)
         {
             px1 = x2 + i1 * PABCSystem.PABCSystem.Cos(tetta1 + 2 * a1 * Math.PI / n);
             py1 = y2 + i1 * PABCSystem.PABCSystem.Sin(tetta1 + 2 * a1 * Math.PI / n);
-            T.NullBasedArray[i - 1].a.NullBasedArray[a1 + 1 - 1].x = px1;
-            T.NullBasedArray[i - 1].a.NullBasedArray[a1 + 1 - 1].y = py1;
+            T.NullBasedArray[i - 1].a.NullBasedArray[a1].x = px1;
+            T.NullBasedArray[i - 1].a.NullBasedArray[a1].y = py1;
         }
     }
     
@@ -164,8 +164,8 @@ public static void poly(GraphCanvas.mas a, int n, Color cl)
     int for_end = kon_p1;
     for (i = 0; i <= for_end; i++)
     {
-        pl[i].X = PABCSystem.PABCSystem.Trunc(a.NullBasedArray[i + 1 - 1].x);
-        pl[i].Y = PABCSystem.PABCSystem.Trunc(a.NullBasedArray[i + 1 - 1].y);
+        pl[i].X = PABCSystem.PABCSystem.Trunc(a.NullBasedArray[i].x);
+        pl[i].Y = PABCSystem.PABCSystem.Trunc(a.NullBasedArray[i].y);
     }
     
     c = GraphABC.GraphABC.BrushColor();
@@ -210,8 +210,8 @@ public static void drawfield()
             {
                 int idx = i - 1;
                 GraphABC.GraphABC.Line(PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j - 1].x), PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j - 1].y), 
-                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].x), 
-                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].y));
+                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j].x), 
+                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j].y));
             }
         }
         
@@ -244,8 +244,8 @@ public static void drawfield()
             {
                 int idx = i - 1;
                 GraphABC.GraphABC.Line(PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j - 1].x), PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j - 1].y), 
-                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].x), 
-                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].y));
+                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j].x), 
+                	             PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j].y));
             }
         }
         
@@ -609,7 +609,7 @@ public static void enterfile()
     } while (!(flag));
     // s holds the y/n answer here. The same first character is checked again after the name has
     // been typed.
-    if (s[0 + 1 - 1] == 'y')
+    if (s[0] == 'y')
         s1 = "creating:";
     else
         s1 = "opening:";
@@ -632,7 +632,7 @@ public static void enterfile()
     } while (!(flag));
     // ".Net" is appended to every name. render_image strips those four characters back off.
     s = s + ".Net";
-    if (s[0 + 1 - 1] == 'y')
+    if (s[0] == 'y')
     {
         PABCSystem.PABCSystem.Delete(ref s, 1, 1);
         PABCSystem.PABCSystem.Assign(f, s);
@@ -773,8 +773,8 @@ public static void render_image()
             {
                 int idx = i - 1;
                 GraphCanvas.GraphCanvas.lineout(T.NullBasedArray[idx].a.NullBasedArray[j - 1].x, T.NullBasedArray[idx].a.NullBasedArray[j - 1].y, 
-                	                               T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].x, 
-                	                               T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].y);
+                	                               T.NullBasedArray[idx].a.NullBasedArray[j].x, 
+                	                               T.NullBasedArray[idx].a.NullBasedArray[j].y);
             }
         }
         
@@ -794,8 +794,8 @@ public static void render_image()
                 int idx = i - 1;
                 GraphCanvas.GraphCanvas.lineout(PABCSystem.PABCSystem.Trunc(T.NullBasedArray[idx].a.NullBasedArray[j - 1].x), 
                 	                               T.NullBasedArray[idx].a.NullBasedArray[j - 1].y, 
-                	                               T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].x, 
-                	                               T.NullBasedArray[idx].a.NullBasedArray[j + 1 - 1].y);
+                	                               T.NullBasedArray[idx].a.NullBasedArray[j].x, 
+                	                               T.NullBasedArray[idx].a.NullBasedArray[j].y);
             }
         }
         
