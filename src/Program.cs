@@ -814,7 +814,7 @@ public static void render_image()
 /// </summary>
 public static void editText(int key)
 {
-    int lf_1;
+    int edges;
     GraphABC.GraphABC.SetWindowTitle("Loading...");
     switch (key)
     {
@@ -836,8 +836,7 @@ public static void editText(int key)
             break;
         case 107:
         case 187:
-            lf_1 = px;
-            switch (lf_1)
+            switch (px)
             {
                 case 1:
                     // A flap (-1) goes up to a triangle. Going down from a triangle reaches -1
@@ -853,10 +852,10 @@ public static void editText(int key)
                     break;
                 case 3:
                     // k stays within the edge count of the parent shape. A flap (-1) has 4 edges.
-                    lf_1 = T1.NullBasedArray[T1.NullBasedArray[p + 50].m + 50].n;
-                    if (lf_1 == -1)
-                        lf_1 = 4;
-                    if (T1.NullBasedArray[p + 50].k != lf_1)
+                    edges = T1.NullBasedArray[T1.NullBasedArray[p + 50].m + 50].n;
+                    if (edges == -1)
+                        edges = 4;
+                    if (T1.NullBasedArray[p + 50].k != edges)
                         T1.NullBasedArray[p + 50].k = T1.NullBasedArray[p + 50].k + 1;
                     break;
             }
@@ -865,8 +864,7 @@ public static void editText(int key)
             break;
         case 109:
         case 189:
-            lf_1 = px;
-            switch (lf_1)
+            switch (px)
             {
                 case 1:
                     if (T1.NullBasedArray[p + 50].n == 3)
